@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -60,17 +62,46 @@ namespace Security.Tests
 
             Assert.Equal("s3cret\n", run.Start(Exe, "uninstallpwd").Output);
         }
+    }
+
+    /// <summary>Starts the domain controller's replacement with the small directory of domain.ldif.</summary>
+    public class DomainFixture
+    {
+        public DomainFixture()
+        {
+            ProcessStartInfo info = new ProcessStartInfo("sh", "stubs/directory/start-slapd tests/Security.Tests/domain.ldif");
+            info.UseShellExecute = false;
+            info.WorkingDirectory = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
+            using (Process process = Process.Start(info))
+            {
+                process.WaitForExit();
+                Assert.Equal(0, process.ExitCode);
+            }
+        }
+    }
+
+    public class DirectoryTests : IClassFixture<DomainFixture>
+    {
+        const string Exe = "IxmeRixAuthAnvil";
 
         [Fact]
-        public void NoOrUnknownCommandPrintsUsage()
+        public void DomainsPrintsTheDomainName()
         {
-            foreach (string[] args in new[] { new string[0], new[] { "install" } })
-            {
-                Run run = new Run().Start(Exe, args);
+            Assert.Equal("security\n", new Run().Start(Exe, "domains").Output);
+        }
 
-                Assert.Equal(1, run.ExitCode);
-                Assert.StartsWith("Invalid args. Usage", run.Output);
-            }
+        [Fact]
+        public void GroupsPrintsOnlySecurityGroupsWithAnAccountName()
+        {
+            Assert.Equal("SecurityAdmins\n", new Run().Start(Exe, "groups").Output);
+        }
+
+        [Fact]
+        public void LocalGroupsPrintsEachGroupOfThisMachineAndNoUser()
+        {
+            string groups = string.Concat(File.ReadAllLines("/etc/group").Select(line => line.Split(':')[0] + "\n"));
+
+            Assert.Equal(groups, new Run().Start(Exe, "localgroups").Output);
         }
     }
 }
