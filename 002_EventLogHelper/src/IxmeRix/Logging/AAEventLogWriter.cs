@@ -25,6 +25,10 @@ namespace IxmeRix.Logging
             {
                 success = false;
             }
+            finally
+            {
+                eventLog.Dispose();
+            }
 
             return success;
         }
@@ -50,6 +54,10 @@ namespace IxmeRix.Logging
             catch (Exception ex)
             {
                 success = false;
+            }
+            finally
+            {
+                eventLog.Dispose();
             }
             return success;
         }
