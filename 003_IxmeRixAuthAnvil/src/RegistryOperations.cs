@@ -19,10 +19,11 @@ namespace IxmeRix.AuthAnvil
 
             // The 64-bit view makes a 32-bit process read the 64-bit SOFTWARE branch instead of
             // being redirected to WOW6432Node.
-            RegistryKey rk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+            RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
 
             ///SOFTWARE\IxmeRix\AuthAnvilLogon
-            rk = rk.OpenSubKey(@"SOFTWARE\IxmeRix\AuthAnvilLogon");
+            RegistryKey rk = baseKey.OpenSubKey(@"SOFTWARE\IxmeRix\AuthAnvilLogon");
+            baseKey.Close();
             
             if (rk != null)
             {
@@ -41,6 +42,7 @@ namespace IxmeRix.AuthAnvil
                             break;
                     }
                 }
+                rk.Close();
             }
 
             return UPwd;
