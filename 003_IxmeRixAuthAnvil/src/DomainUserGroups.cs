@@ -45,20 +45,21 @@ namespace IxmeRix.AuthAnvil
                 // Connect to the root of the directory
                 DirectoryEntry root = new DirectoryEntry("LDAP://");
                 // Perform the directory search
-                DirectorySearcher search = new DirectorySearcher("objectCategory=Domain");
+                using (DirectorySearcher search = new DirectorySearcher("objectCategory=Domain"))
                 // Get the values
-                SearchResultCollection results = search.FindAll();
-
-                // allow the storage of the domains
-                string lstDomain;
-                foreach (SearchResult result in results)
+                using (SearchResultCollection results = search.FindAll())
                 {
-                    ResultPropertyCollection fields = result.Properties;
-                    // Every value of "name" is added, and duplicates are kept.
-                    foreach (object sField in fields["name"])
+                    // allow the storage of the domains
+                    string lstDomain;
+                    foreach (SearchResult result in results)
                     {
-                        lstDomain = sField.ToString();
-                        lstReturnList.Add(lstDomain);
+                        ResultPropertyCollection fields = result.Properties;
+                        // Every value of "name" is added, and duplicates are kept.
+                        foreach (object sField in fields["name"])
+                        {
+                            lstDomain = sField.ToString();
+                            lstReturnList.Add(lstDomain);
+                        }
                     }
                 }
             }

@@ -70,7 +70,7 @@ namespace System.DirectoryServices
         }
     }
 
-    public class DirectorySearcher
+    public class DirectorySearcher : IDisposable
     {
         public DirectorySearcher(string filter)
         {
@@ -94,10 +94,19 @@ namespace System.DirectoryServices
             }
             return results;
         }
+
+        /// <summary>Nothing to release: each search closes its own connection.</summary>
+        public void Dispose()
+        {
+        }
     }
 
-    public class SearchResultCollection : List<SearchResult>
+    public class SearchResultCollection : List<SearchResult>, IDisposable
     {
+        /// <summary>Nothing to release: the results are read whole before the search's connection closes.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public class SearchResult
