@@ -97,11 +97,11 @@ namespace IxmeRix.AuthAnvil
             DirectorySearcher groupSearcher = new DirectorySearcher("(objectCategory=group)");
 
             //only return groups with a security gtype
-            int groupTypeflag1 = unchecked((int)((uint)(int.MinValue))); //set first bit
+            int securityGroupTypeFlag = int.MinValue; //set first bit
 
             // The matching rule 1.2.840.113556.1.4.804 is a bitwise OR test, so a group matches
             // when any bit of the value is set in its groupType, whatever its scope bits.
-            string filter = "(&(objectCategory=group)(groupType:1.2.840.113556.1.4.804:=" + groupTypeflag1.ToString() + "))";
+            string filter = "(&(objectCategory=group)(groupType:1.2.840.113556.1.4.804:=" + securityGroupTypeFlag.ToString() + "))";
             groupSearcher.Filter = filter;
 
             // loop results
