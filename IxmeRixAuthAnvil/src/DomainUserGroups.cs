@@ -11,11 +11,7 @@ namespace IxmeRix.AuthAnvil
         /// <returns>An ArrayList containing the domains.</returns>
         public ArrayList GetVisibleDomains()
         {
-            ArrayList lstReturnList = new ArrayList();
-
-            lstReturnList = GetDomainList();
-
-            return lstReturnList;
+            return GetDomainList();
         }
 
         /// <summary>
@@ -24,10 +20,7 @@ namespace IxmeRix.AuthAnvil
         /// <returns>A list of security groups on the local computer.</returns>
         public ArrayList GetDomainSecurityGroupsList()
         {
-            ArrayList lstReturnList = new ArrayList();   // Set the return list
-            lstReturnList = GetSecurityDomainGroups();
-
-            return lstReturnList;
+            return GetSecurityDomainGroups();
         }
 
         /// <summary>
