@@ -22,7 +22,7 @@ namespace EventLogHelper
 
             if (args.Length > 0)
             {
-                string EventMessage = args[0].ToString();
+                string EventMessage = args[0];
                 // Severity is read only when exactly two arguments are given. With three or more,
                 // the message is still written at the default Information level.
                 if (args.Length == 2)
